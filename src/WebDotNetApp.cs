@@ -12,9 +12,9 @@ namespace WEBDotNETApp
             // Ignoring *.axd first keeps handler requests such as WebResource.axd from matching
             // the Default route below.
             System.Web.Mvc.RouteCollectionExtensions.IgnoreRoute(routes, "{resource}.axd/{*pathInfo}");
-            // With every segment defaulted, "/" resolves to Home/Index and "/Home" to Home/Index;
+            // With every segment defaulted, "/" resolves to Home/Home and "/Home" to Home/Home;
             // id may be left out entirely.
-            System.Web.Mvc.RouteCollectionExtensions.MapRoute(routes, "Default", "{controller}/{action}/{id}", new { controller = "Home", action = "Index", id = System.Web.Mvc.UrlParameter.Optional });
+            System.Web.Mvc.RouteCollectionExtensions.MapRoute(routes, "Default", "{controller}/{action}/{id}", new { controller = "Home", action = "Home", id = System.Web.Mvc.UrlParameter.Optional });
         }
     }
 

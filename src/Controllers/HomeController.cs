@@ -74,6 +74,11 @@ namespace WEBDotNETApp.Controllers
             return View(result);
         }
 
+        public ActionResult ConstructorForFleet()
+        {
+            return Constructor();
+        }
+
         public void DeleteUser(long userId)
         {
             User user_to_delete = usersDB.User.First(x => x.Id == userId && x.MemberShip != 10);
@@ -116,6 +121,7 @@ namespace WEBDotNETApp.Controllers
             {
                 User new_user = new User()
                 {
+                    Id = (usersDB.User.Max(x => (long?)x.Id) ?? 0) + 1,
                     loginName = signup_username,
                     email = signup_email,
                     password = signup_password,
@@ -149,6 +155,9 @@ namespace WEBDotNETApp.Controllers
             {
                 Weapon new_weapon = new Weapon()
                 {
+                    Name = item_Name,
+                    Rare = item_Rare,
+                    DamageType = weapon,
                     CPU = edit_CPU,
                     Target = edit_Target,
                     Range = edit_Range,
@@ -229,7 +238,7 @@ namespace WEBDotNETApp.Controllers
             }
             else
             {
-                Response.Redirect("~/Home/Profile");
+                Response.Redirect("~/Home/Profile?userId=" + user.Id);
             }
         }
 
@@ -245,7 +254,7 @@ namespace WEBDotNETApp.Controllers
 
         public void PushEmail(int id_mess)
         {
-            SmtpClient smtp = new SmtpClient("smtp.gmail.com", 587)
+            SmtpClient smtp = new SmtpClient()
             {
                 Credentials = new NetworkCredential("sender@mail.example", "password"), //почта и пароль от нее
                 EnableSsl = true //данные передаются по защищенному протоколу.
@@ -260,17 +269,18 @@ namespace WEBDotNETApp.Controllers
         [HttpPost]
         public void onAddFleet(int shipId1, int shipId2, int shipId3, long id)
         {
-            var condition_empty_ship = fleetDB.Ships.Where(x => shipId1 == x.shipId && shipId2 == x.shipId && shipId3 == x.shipId && x.WeaponName1 == null && x.WeaponName2 == null && x.WeaponName3 == null && x.WeaponName4 == null && x.WeaponName5 == null && x.WeaponRare1 == null && x.WeaponRare2 == null && x.WeaponRare3 == null && x.WeaponRare4 == null && x.WeaponRare5 == null && x.Fitting1 == null && x.Fitting2 == null && x.Fitting3 == null && x.Fitting4 == null && x.Fitting5 == null);
+            var condition_empty_ship = fleetDB.Ships.Where(x => shipId1 == x.shipId && shipId2 == x.shipId && shipId3 == x.shipId && x.WeaponName1 == "" && x.WeaponName2 == "" && x.WeaponName3 == "" && x.WeaponName4 == "" && x.WeaponName5 == "" && x.WeaponRare1 == "" && x.WeaponRare2 == "" && x.WeaponRare3 == "" && x.WeaponRare4 == "" && x.WeaponRare5 == "" && x.Fitting1 == -1 && x.Fitting2 == -1 && x.Fitting3 == -1 && x.Fitting4 == -1 && x.Fitting5 == -1);
             int count_empty_ship = condition_empty_ship.Count();
             if (count_empty_ship == 0) //все корабли заполнены вы во фит
             {
                 //если не найден шип создаем новый.
-                var ship_check1 = fleetDB.Ships.Where(x => x.shipId == shipId1 && x.WeaponName1 == null && x.WeaponName2 == null && x.WeaponName3 == null && x.WeaponName4 == null && x.WeaponName5 == null && x.WeaponRare1 == null && x.WeaponRare2 == null && x.WeaponRare3 == null && x.WeaponRare4 == null && x.WeaponRare5 == null && x.Fitting1 == null && x.Fitting2 == null && x.Fitting3 == null && x.Fitting4 == null && x.Fitting5 == null);
-                int count_empty_check1 = condition_empty_ship.Count();
+                var ship_check1 = fleetDB.Ships.Where(x => x.shipId == shipId1 && x.WeaponName1 == "" && x.WeaponName2 == "" && x.WeaponName3 == "" && x.WeaponName4 == "" && x.WeaponName5 == "" && x.WeaponRare1 == "" && x.WeaponRare2 == "" && x.WeaponRare3 == "" && x.WeaponRare4 == "" && x.WeaponRare5 == "" && x.Fitting1 == -1 && x.Fitting2 == -1 && x.Fitting3 == -1 && x.Fitting4 == -1 && x.Fitting5 == -1);
+                int count_empty_check1 = ship_check1.Count();
                 if (count_empty_check1 == 0)
                 {
                     Ships ship1 = new Ships()
                     {
+                        Id = (fleetDB.Ships.Max(x => (int?)x.Id) ?? 0) + 1,
                         shipId = shipId1,
                         WeaponName1 = "",
                         WeaponName2 = "",
@@ -291,12 +301,13 @@ namespace WEBDotNETApp.Controllers
                     fleetDB.Ships.Add(ship1);
                     fleetDB.SaveChanges();
                 }
-                var ship_check2 = fleetDB.Ships.Where(x => x.shipId == shipId2 && x.WeaponName1 == null && x.WeaponName2 == null && x.WeaponName3 == null && x.WeaponName4 == null && x.WeaponName5 == null && x.WeaponRare1 == null && x.WeaponRare2 == null && x.WeaponRare3 == null && x.WeaponRare4 == null && x.WeaponRare5 == null && x.Fitting1 == null && x.Fitting2 == null && x.Fitting3 == null && x.Fitting4 == null && x.Fitting5 == null);
-                int count_empty_check2 = condition_empty_ship.Count();
+                var ship_check2 = fleetDB.Ships.Where(x => x.shipId == shipId2 && x.WeaponName1 == "" && x.WeaponName2 == "" && x.WeaponName3 == "" && x.WeaponName4 == "" && x.WeaponName5 == "" && x.WeaponRare1 == "" && x.WeaponRare2 == "" && x.WeaponRare3 == "" && x.WeaponRare4 == "" && x.WeaponRare5 == "" && x.Fitting1 == -1 && x.Fitting2 == -1 && x.Fitting3 == -1 && x.Fitting4 == -1 && x.Fitting5 == -1);
+                int count_empty_check2 = ship_check2.Count();
                 if (count_empty_check2 == 0)
                 {
                     Ships ship2 = new Ships()
                     {
+                        Id = (fleetDB.Ships.Max(x => (int?)x.Id) ?? 0) + 1,
                         shipId = shipId2,
                         WeaponName1 = "",
                         WeaponName2 = "",
@@ -317,12 +328,13 @@ namespace WEBDotNETApp.Controllers
                     fleetDB.Ships.Add(ship2);
                     fleetDB.SaveChanges();
                 }
-                var ship_check3 = fleetDB.Ships.Where(x => x.shipId == shipId3 && x.WeaponName1 == null && x.WeaponName2 == null && x.WeaponName3 == null && x.WeaponName4 == null && x.WeaponName5 == null && x.WeaponRare1 == null && x.WeaponRare2 == null && x.WeaponRare3 == null && x.WeaponRare4 == null && x.WeaponRare5 == null && x.Fitting1 == null && x.Fitting2 == null && x.Fitting3 == null && x.Fitting4 == null && x.Fitting5 == null);
-                int count_empty_check3 = condition_empty_ship.Count();
+                var ship_check3 = fleetDB.Ships.Where(x => x.shipId == shipId3 && x.WeaponName1 == "" && x.WeaponName2 == "" && x.WeaponName3 == "" && x.WeaponName4 == "" && x.WeaponName5 == "" && x.WeaponRare1 == "" && x.WeaponRare2 == "" && x.WeaponRare3 == "" && x.WeaponRare4 == "" && x.WeaponRare5 == "" && x.Fitting1 == -1 && x.Fitting2 == -1 && x.Fitting3 == -1 && x.Fitting4 == -1 && x.Fitting5 == -1);
+                int count_empty_check3 = ship_check3.Count();
                 if (count_empty_check3 == 0)
                 {
                     Ships ship3 = new Ships()
                     {
+                        Id = (fleetDB.Ships.Max(x => (int?)x.Id) ?? 0) + 1,
                         shipId = shipId3,
                         WeaponName1 = "",
                         WeaponName2 = "",
@@ -347,17 +359,18 @@ namespace WEBDotNETApp.Controllers
             
 
 
-            var currentShip1 = fleetDB.Ships.First(x => x.shipId == shipId1 && x.WeaponName1 == null && x.WeaponName2 == null && x.WeaponName3 == null && x.WeaponName4 == null && x.WeaponName5 == null && x.WeaponRare1 == null && x.WeaponRare2 == null && x.WeaponRare3 == null && x.WeaponRare4 == null && x.WeaponRare5 == null && x.Fitting1 == null && x.Fitting2 == null && x.Fitting3 == null && x.Fitting4 == null && x.Fitting5 == null);
-            var currentShip2 = fleetDB.Ships.First(x => x.shipId == shipId2 && x.WeaponName1 == null && x.WeaponName2 == null && x.WeaponName3 == null && x.WeaponName4 == null && x.WeaponName5 == null && x.WeaponRare1 == null && x.WeaponRare2 == null && x.WeaponRare3 == null && x.WeaponRare4 == null && x.WeaponRare5 == null && x.Fitting1 == null && x.Fitting2 == null && x.Fitting3 == null && x.Fitting4 == null && x.Fitting5 == null);
-            var currentShip3 = fleetDB.Ships.First(x => x.shipId == shipId3 && x.WeaponName1 == null && x.WeaponName2 == null && x.WeaponName3 == null && x.WeaponName4 == null && x.WeaponName5 == null && x.WeaponRare1 == null && x.WeaponRare2 == null && x.WeaponRare3 == null && x.WeaponRare4 == null && x.WeaponRare5 == null && x.Fitting1 == null && x.Fitting2 == null && x.Fitting3 == null && x.Fitting4 == null && x.Fitting5 == null);
+            var currentShip1 = fleetDB.Ships.First(x => x.shipId == shipId1 && x.WeaponName1 == "" && x.WeaponName2 == "" && x.WeaponName3 == "" && x.WeaponName4 == "" && x.WeaponName5 == "" && x.WeaponRare1 == "" && x.WeaponRare2 == "" && x.WeaponRare3 == "" && x.WeaponRare4 == "" && x.WeaponRare5 == "" && x.Fitting1 == -1 && x.Fitting2 == -1 && x.Fitting3 == -1 && x.Fitting4 == -1 && x.Fitting5 == -1);
+            var currentShip2 = fleetDB.Ships.First(x => x.shipId == shipId2 && x.WeaponName1 == "" && x.WeaponName2 == "" && x.WeaponName3 == "" && x.WeaponName4 == "" && x.WeaponName5 == "" && x.WeaponRare1 == "" && x.WeaponRare2 == "" && x.WeaponRare3 == "" && x.WeaponRare4 == "" && x.WeaponRare5 == "" && x.Fitting1 == -1 && x.Fitting2 == -1 && x.Fitting3 == -1 && x.Fitting4 == -1 && x.Fitting5 == -1);
+            var currentShip3 = fleetDB.Ships.First(x => x.shipId == shipId3 && x.WeaponName1 == "" && x.WeaponName2 == "" && x.WeaponName3 == "" && x.WeaponName4 == "" && x.WeaponName5 == "" && x.WeaponRare1 == "" && x.WeaponRare2 == "" && x.WeaponRare3 == "" && x.WeaponRare4 == "" && x.WeaponRare5 == "" && x.Fitting1 == -1 && x.Fitting2 == -1 && x.Fitting3 == -1 && x.Fitting4 == -1 && x.Fitting5 == -1);
 
 
-            var condition_empty_fleet = fleetDB.Fleets.Where(x => x.UserId == id && x.ShipIdOne == shipId1 && x.ShipIdTwo == shipId2 && x.ShipIdThree == shipId3);
+            var condition_empty_fleet = fleetDB.Fleets.Where(x => x.UserId == id && x.ShipIdOne == currentShip1.Id && x.ShipIdTwo == currentShip2.Id && x.ShipIdThree == currentShip3.Id);
             int count_empty_fleet = condition_empty_fleet.Count();
             if (count_empty_fleet == 0) //если найден не создаем дубликат фита.
             {
                 Fleets new_fleet = new Fleets()
                 {
+                    FleetId = (fleetDB.Fleets.Max(x => (long?)x.FleetId) ?? 0) + 1,
                     UserId = id,
                     ShipIdOne = currentShip1.Id,
                     ShipIdTwo = currentShip2.Id,

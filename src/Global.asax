@@ -1,0 +1,1 @@
+<%@ Application Inherits="WEBDotNETApp.Global" Language="C#" %>
