@@ -77,5 +77,8 @@ curl -sf -o /dev/null "http://127.0.0.1:$port/Home/About" || { echo "the site di
 echo "site: http://127.0.0.1:$port/"
 
 if [ "${1:-}" = test ]; then
-    SITE_URL="http://127.0.0.1:$port" SITE_DB="$root/src/App_Data/site.db" MAIL_DIR="$run/mail" dotnet test tests
+    status=0
+    SITE_URL="http://127.0.0.1:$port" SITE_DB="$root/src/App_Data/site.db" MAIL_DIR="$run/mail" dotnet test tests | tee "$run/test.log" || status=$?
+    sed -n 's/.*Failed: *\([0-9]*\), Passed: *\([0-9]*\).*/tests: \2 passed, \1 failed/p' "$run/test.log"
+    exit $status
 fi
