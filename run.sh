@@ -33,7 +33,9 @@ dotnet build src/WEBDotNETApp.csproj -v q -nologo
 [ -f src/App_Data/site.db ] || sqlite3 src/App_Data/site.db < src/App_Data/schema.sql
 
 if [ ! -f "$run/smtp.pem" ]; then
-    openssl req -x509 -newkey rsa:2048 -nodes -days 3650 -subj /CN=localhost -addext subjectAltName=DNS:localhost \
+    # cert-sync makes Mono's user store hold just this certificate; a subject of its own keeps it from
+    # taking the file name of the one it replaces (Mono's store names files by subject).
+    openssl req -x509 -newkey rsa:2048 -nodes -days 3650 -subj "/CN=localhost/OU=stand-in $(date +%s%N)" -addext subjectAltName=DNS:localhost \
         -keyout "$run/smtp.key" -out "$run/smtp.pem" 2>/dev/null
     cert-sync --user "$run/smtp.pem" > /dev/null
 fi
