@@ -32,6 +32,7 @@ namespace WEBDotNETApp.Tests
         public async Task SignInWithRightPasswordAndNotWithWrongOne()
         {
             var name = await new Site().SignUp();
+            Assert.NotEqual("secret", Site.Sql("SELECT password FROM User WHERE loginName = $name", ("$name", name)));
             var wrong = new Site();
             var page = await wrong.Post("/Home/Login", "/Home/onGetUser", ("login_email", name + "@mail.test"), ("login_password", "wrong"));
             Assert.Equal("/Home/Login", wrong.LastUrl);
@@ -62,10 +63,14 @@ namespace WEBDotNETApp.Tests
             var id = Site.Sql("SELECT Id FROM User WHERE loginName = $name", ("$name", name));
             Assert.Contains("value=\"First\"", await site.Get("/Home/EditUser?userId=" + id));
             var page = await site.Post("/Home/EditUser?userId=" + id, "/Home/onUpdateUser", ("edit_id2", id.ToString()), ("edit_firstname", "Renamed"),
-                ("edit_surname", "Person"), ("edit_username", name), ("edit_email", "new-" + name + "@mail.test"), ("edit_password", "secret"), ("edit_password2", "secret"));
+                ("edit_surname", "Person"), ("edit_username", name), ("edit_email", "new-" + name + "@mail.test"), ("edit_password", "changed"), ("edit_password2", "changed"));
             Assert.Equal("/Home/Profile?userId=" + id, site.LastUrl);
             Assert.Contains("Name: Renamed", page);
             Assert.Contains("Email: new-" + name + "@mail.test", page);
+
+            var again = new Site();
+            await again.Post("/Home/Login", "/Home/onGetUser", ("login_email", "new-" + name + "@mail.test"), ("login_password", "changed"));
+            Assert.Equal("/Home/Home", again.LastUrl);
         }
 
         [Fact]
@@ -78,6 +83,7 @@ namespace WEBDotNETApp.Tests
             var page = await admin.Get("/Home/Manage");
             Assert.Contains("<td>" + player + "</td>", page);
             Assert.Contains("<td>" + adminName + "</td>", page);
+            Assert.DoesNotContain("DeleteUser?userId=" + Site.Sql("SELECT Id FROM User WHERE loginName = $name", ("$name", adminName)) + "\"", page);
 
             var id = Site.Sql("SELECT Id FROM User WHERE loginName = $name", ("$name", player));
             page = await admin.Get("/Home/DeleteUser?userId=" + id, "/Home/Manage");

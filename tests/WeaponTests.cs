@@ -57,7 +57,9 @@ namespace WEBDotNETApp.Tests
         public async Task OnlyAnAdministratorsRemoveTakesTheRowAway()
         {
             var (admin, name) = await AdminWithWeapon();
-            var page = await admin.Post("/Home/Items", "/Home/onRemoveWeapon", ("item_Name", name), ("item_Rare", "Legend"), ("user_id", "5"), ("user_ship", "0"));
+            var player = new Site();
+            await player.SignUp();
+            var page = await player.Post("/Home/Items", "/Home/onRemoveWeapon", ("item_Name", name), ("item_Rare", "Legend"), ("user_id", "5"), ("user_ship", "0"));
             Assert.Contains("<td>" + name + "</td>", page);
 
             page = await admin.Post("/Home/Items", "/Home/onRemoveWeapon", ("item_Name", name), ("item_Rare", "Legend"), ("user_id", "5"), ("user_ship", "10"));

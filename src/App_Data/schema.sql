@@ -5,7 +5,7 @@ CREATE TABLE "User" (
     surname varchar(50) NOT NULL,
     loginName varchar(30) NOT NULL,
     email varchar(70) NOT NULL,
-    password varchar(30) NOT NULL,
+    password varchar(68) NOT NULL,
     Avatar blob,
     MemberShip int NOT NULL
 );

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Mail;
+using System.Web.Helpers;
 using WEBDotNETApp.Models;
 
 namespace WEBDotNETApp.Controllers
@@ -81,6 +82,11 @@ namespace WEBDotNETApp.Controllers
 
         public void DeleteUser(long userId)
         {
+            if (!Equals(Session["MemberShip"], 10))
+            {
+                Response.Redirect("~/Home/Login");
+                return;
+            }
             User user_to_delete = usersDB.User.First(x => x.Id == userId && x.MemberShip != 10);
             usersDB.User.Remove(user_to_delete);
             usersDB.SaveChanges();
@@ -91,7 +97,7 @@ namespace WEBDotNETApp.Controllers
         [HttpPost]
         public void onGetUser(string login_email, string login_password)
         {
-            var user = usersDB.User.Where(x => x.email == login_email && x.password == login_password);
+            var user = usersDB.User.Where(x => x.email == login_email).ToList().Where(x => Crypto.VerifyHashedPassword(x.password, login_password));
             if (user.Any())
             {
                 foreach (var item in user)
@@ -124,7 +130,7 @@ namespace WEBDotNETApp.Controllers
                     Id = (usersDB.User.Max(x => (long?)x.Id) ?? 0) + 1,
                     loginName = signup_username,
                     email = signup_email,
-                    password = signup_password,
+                    password = Crypto.HashPassword(signup_password),
                     name = signup_firstname,
                     surname = signup_surname,
                     MemberShip = 0
@@ -151,7 +157,7 @@ namespace WEBDotNETApp.Controllers
         {
             var item = itemsDB.Weapon.Where(x => x.Name == item_Name && x.Rare == item_Rare);
             int count_detected_weapon = item.Count();
-            if (count_detected_weapon == 0)
+            if (count_detected_weapon == 0 && Equals(Session["MemberShip"], 10))
             {
                 Weapon new_weapon = new Weapon()
                 {
@@ -186,6 +192,11 @@ namespace WEBDotNETApp.Controllers
         [HttpPost]
         public void onUpdateWeapon(string item_Name, string item_Rare, string weapon, string edit_CPU, string edit_Target, string edit_Range, string edit_Damage, string edit_AbilityDamage, string edit_Speed, string edit_Recharge, string edit_Energy, string edit_AbilityRecharge, string edit_Penetration)
         {
+            if (!Equals(Session["MemberShip"], 10))
+            {
+                Response.Redirect("~/Home/Login");
+                return;
+            }
             var items = itemsDB.Weapon.Where(x => x.Name == item_Name && x.Rare == item_Rare);
             foreach (var item in items)
             {
@@ -210,7 +221,7 @@ namespace WEBDotNETApp.Controllers
         [HttpPost]
         public void onRemoveWeapon(string item_Name, string item_Rare, long user_id, int user_ship)
         {
-            if (user_id != 0 && user_ship == 10)
+            if (Equals(Session["MemberShip"], 10))
             {
                 var item = itemsDB.Weapon.First(x => x.Name == item_Name && x.Rare == item_Rare);
                 itemsDB.Weapon.Remove(item);
@@ -225,11 +236,16 @@ namespace WEBDotNETApp.Controllers
         [HttpPost]
         public void onUpdateUser(long edit_id2, string edit_firstname, string edit_surname, string edit_username, string edit_email, string edit_password, string edit_password2)
         {
+            if (!Equals(Session["UserId"], edit_id2) && !Equals(Session["MemberShip"], 10))
+            {
+                Response.Redirect("~/Home/Login");
+                return;
+            }
             var user = usersDB.User.First(x => x.Id == edit_id2);
             user.name = edit_firstname;
             user.surname = edit_surname;
             user.loginName = edit_username;
-            user.password = edit_password;
+            user.password = Crypto.HashPassword(edit_password);
             user.email = edit_email;
             usersDB.SaveChanges();
             if(user.MemberShip == 10)
@@ -261,6 +277,7 @@ namespace WEBDotNETApp.Controllers
             };
             //отправка письма
             smtp.Send("sender@mail.example", "recipient@mail.example", "Адміністрація проекту AQ First Contact Constructor", "Дякую що зариєструвалися. \n З повагою Адміністратор \n Kiran");
+            smtp.Dispose();
             Session["MessCompl"] = 1;
             string url = Request.ServerVariables["HTTP_REFERER"];
             Response.Redirect(url);
@@ -386,6 +403,17 @@ namespace WEBDotNETApp.Controllers
             Session["NewFleet"] = 1;
             Response.Redirect("~/Home/ConstructorForFleet");
 
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                itemsDB.Dispose();
+                usersDB.Dispose();
+                fleetDB.Dispose();
+            }
+            base.Dispose(disposing);
         }
     }
 }

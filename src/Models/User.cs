@@ -27,7 +27,7 @@ namespace WEBDotNETApp.Models
         public string email { get; set; }
 
         [Required]
-        [StringLength(30)]
+        [StringLength(68)]
         public string password { get; set; }
 
         public byte[] Avatar { get; set; }
