@@ -97,7 +97,7 @@ namespace WEBDotNETApp.Controllers
         [HttpPost]
         public void onGetUser(string login_email, string login_password)
         {
-            var user = usersDB.User.Where(x => x.email == login_email).ToList().Where(x => Crypto.VerifyHashedPassword(x.password, login_password));
+            var user = usersDB.User.Where(x => x.email == login_email).AsEnumerable().Where(x => Crypto.VerifyHashedPassword(x.password, login_password)).ToList();
             if (user.Any())
             {
                 foreach (var item in user)
