@@ -1,49 +1,55 @@
 using System;
+using System.Collections.Generic;
 using System.Data.Entity;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using System.Web;
+using System.Web.Http;
+using System.Web.Mvc;
+using System.Web.Routing;
 
 namespace WEBDotNETApp
 {
     public class RouteConfig
     {
-        public static void RegisterRoutes(System.Web.Routing.RouteCollection routes)
+        public static void RegisterRoutes(RouteCollection routes)
         {
             // Ignoring *.axd first keeps handler requests such as WebResource.axd from matching
             // the Default route below.
-            System.Web.Mvc.RouteCollectionExtensions.IgnoreRoute(routes, "{resource}.axd/{*pathInfo}");
+            routes.IgnoreRoute("{resource}.axd/{*pathInfo}");
             // With every segment defaulted, "/" resolves to Home/Home and "/Home" to Home/Home;
             // id may be left out entirely.
-            System.Web.Mvc.RouteCollectionExtensions.MapRoute(routes, "Default", "{controller}/{action}/{id}", new { controller = "Home", action = "Home", id = System.Web.Mvc.UrlParameter.Optional });
+            routes.MapRoute("Default", "{controller}/{action}/{id}", new { controller = "Home", action = "Home", id = UrlParameter.Optional });
         }
     }
 
     public static class WebApiConfig
     {
-        public static void Register(System.Web.Http.HttpConfiguration config)
+        public static void Register(HttpConfiguration config)
         {
             // Attribute routes are mapped before the convention route so that an attribute-routed
             // action is matched by its own template first.
-            System.Web.Http.HttpConfigurationExtensions.MapHttpAttributeRoutes(config);
+            config.MapHttpAttributeRoutes();
             // Convention routing matches by the "Controller" suffix, so a class named
             // HomeController2 matches no {controller} value here; it is only reachable through
             // attribute routes.
-            System.Web.Http.HttpRouteCollectionExtensions.MapHttpRoute(config.Routes, "DefaultApi", "api/{controller}/{id}", new { id = System.Web.Http.RouteParameter.Optional });
+            config.Routes.MapHttpRoute("DefaultApi", "api/{controller}/{id}", new { id = RouteParameter.Optional });
         }
     }
 
-    public class Global : System.Web.HttpApplication
+    public class Global : HttpApplication
     {
         /// <summary>
         /// Registration order matters: Web API routes are added before the MVC "Default" route, so
         /// "api/..." URLs reach Web API controllers instead of being read as MVC
         /// {controller}/{action}/{id}.
         /// </summary>
-        void Application_Start(object sender, System.EventArgs e) {
-            System.Web.Mvc.AreaRegistration.RegisterAllAreas();
+        void Application_Start(object sender, EventArgs e)
+        {
+            AreaRegistration.RegisterAllAreas();
 
-            System.Web.Http.GlobalConfiguration.Configure(WebApiConfig.Register);
-            RouteConfig.RegisterRoutes(System.Web.Routing.RouteTable.Routes);
+            GlobalConfiguration.Configure(WebApiConfig.Register);
+            RouteConfig.RegisterRoutes(RouteTable.Routes);
         }
     }
 }
@@ -56,11 +62,11 @@ namespace WEBDotNETApp.Models
     /// </summary>
     public class Constructor_model
     {
-        public System.Collections.Generic.List<Weapon> weaponsList { get; set; }
-        public System.Collections.Generic.List<Ship> shipsList { get; set; }
-        public System.Collections.Generic.List<Fitting> fittingsList { get; set; }
-        public System.Collections.Generic.List<Ships> ships { get; set; }
-        public System.Collections.Generic.List<Fleets> fleets { get; set; }
+        public List<Weapon> weaponsList { get; set; }
+        public List<Ship> shipsList { get; set; }
+        public List<Fitting> fittingsList { get; set; }
+        public List<Ships> ships { get; set; }
+        public List<Fleets> fleets { get; set; }
     }
 
     /// <summary>
@@ -219,9 +225,9 @@ namespace WEBDotNETApp.Models
     /// Sample Web API controller: the two GETs return fixed values, and POST, PUT and DELETE accept
     /// input and do nothing with it.
     /// </summary>
-    public class HomeController2 : System.Web.Http.ApiController
+    public class HomeController2 : ApiController
     {
-        public System.Collections.Generic.IEnumerable<string> Get()
+        public IEnumerable<string> Get()
         {
             return new string[] { "value1", "value2" };
         }
@@ -231,11 +237,11 @@ namespace WEBDotNETApp.Models
             return "value";
         }
 
-        public void Post([System.Web.Http.FromBody] string value)
+        public void Post([FromBody] string value)
         {
         }
 
-        public void Put(int id, [System.Web.Http.FromBody] string value)
+        public void Put(int id, [FromBody] string value)
         {
         }
 
