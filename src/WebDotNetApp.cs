@@ -536,7 +536,7 @@ namespace WEBDotNETApp.Models
     {
         /// <summary>
         /// The shipId is assigned by whoever inserts the row, not by the database, and it is the
-        /// value that the Fleets ShipId slots refer to.
+        /// value that Ships.shipId refers to; the Fleets ShipId slots hold Ships.Id.
         /// </summary>
         [Key]
         [DatabaseGenerated(DatabaseGeneratedOption.None)]
